@@ -1,0 +1,31 @@
+using System.Reflection;
+using Microsoft.AspNetCore.Mvc.ApplicationParts;
+using Microsoft.AspNetCore.Mvc.Controllers;
+
+namespace LANBERO.Web.Providers.Features;
+
+public class ServiceControllerProvider : ControllerFeatureProvider
+{
+	public const string CLIENT_CONTROLLER = $"Web.Controllers.Clients";
+	public const string USER_CONTROLLER = $"Web.Controllers.Users";
+	public const string ORGANISATION_CONTROLLER = $"Web.Controllers.Organisations";
+	readonly string[] controllerNameSpaces;
+
+	/// <summary>
+	/// With no names passed in, this behaves just like the base provider.
+	/// </summary>
+	public ServiceControllerProvider(params string[] fullNames) => controllerNameSpaces = fullNames;
+
+	protected override bool IsController(TypeInfo typeInfo)
+	{
+		var isController = base.IsController(typeInfo);
+		if (!isController)
+			return false;
+		// The full type name, namespace plus class, is compared for exact equality, so a listed
+		// entry only matches a type with that exact full name, never a whole namespace.
+		if (controllerNameSpaces.Contains(typeInfo.FullName))
+			return false;
+
+		return true;
+	}
+}
