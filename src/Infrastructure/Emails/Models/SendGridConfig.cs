@@ -1,0 +1,6 @@
+namespace LANBERO.Infrastructure.Emails.Models;
+
+public class SendGridConfig
+{
+	public string ApiKey { get; set; } = "";
+}

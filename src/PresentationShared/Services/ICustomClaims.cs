@@ -1,0 +1,8 @@
+using System.Security.Claims;
+
+namespace LANBERO.PresentationShared.Services;
+
+public interface ICustomClaims
+{
+	void AddClaims(ClaimsPrincipal user);
+}
