@@ -26,9 +26,9 @@ public class AppDbContextFactory
 
 		var config = new DbConfig("dbo");
 		config.InsertModelBuilder(m => { });
-		config.AddAssemblies(assembly);
+		if (assembly != null)
+			config.AddAssemblies(assembly);
 
-		// The assembly defaults to null, and that null is still handed to AddAssemblies.
 		return new DbContextBase(builder.Options, config, null!);
 	}
 }

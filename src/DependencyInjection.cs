@@ -121,9 +121,6 @@ public static class DependencyInjection
 		{
 			if (useSqlServer)
 			{
-				// EnsureCreated runs before Migrate, so a database it creates has no migrations
-				// history for Migrate to build on.
-				context.Database.EnsureCreated();
 				var pendingMigrations = context.Database.GetPendingMigrations();
 
 				context.Database.Migrate();

@@ -21,9 +21,8 @@ public class ServiceControllerProvider : ControllerFeatureProvider
 		var isController = base.IsController(typeInfo);
 		if (!isController)
 			return false;
-		// The full type name, namespace plus class, is compared for exact equality, so a listed
-		// entry only matches a type with that exact full name, never a whole namespace.
-		if (controllerNameSpaces.Contains(typeInfo.FullName))
+		// A controller whose full type name contains a listed entry is left out.
+		if (controllerNameSpaces.Any(typeInfo.FullName!.Contains))
 			return false;
 
 		return true;

@@ -1,0 +1,5 @@
+using MediatR;
+
+namespace LANBERO.Web.Tests;
+
+public record NoteCreated : INotification;
