@@ -6,9 +6,9 @@ namespace LANBERO.Web.Providers.Features;
 
 public class ServiceControllerProvider : ControllerFeatureProvider
 {
-	public const string CLIENT_CONTROLLER = $"Web.Controllers.Clients";
-	public const string USER_CONTROLLER = $"Web.Controllers.Users";
-	public const string ORGANISATION_CONTROLLER = $"Web.Controllers.Organisations";
+	public const string CLIENT_CONTROLLER = "Web.Controllers.Clients";
+	public const string USER_CONTROLLER = "Web.Controllers.Users";
+	public const string ORGANISATION_CONTROLLER = "Web.Controllers.Organisations";
 	readonly string[] controllerNameSpaces;
 
 	/// <summary>
@@ -18,8 +18,7 @@ public class ServiceControllerProvider : ControllerFeatureProvider
 
 	protected override bool IsController(TypeInfo typeInfo)
 	{
-		var isController = base.IsController(typeInfo);
-		if (!isController)
+		if (!base.IsController(typeInfo))
 			return false;
 		// A controller whose full type name contains a listed entry is left out.
 		if (controllerNameSpaces.Any(typeInfo.FullName!.Contains))
