@@ -121,8 +121,6 @@ public static class DependencyInjection
 		{
 			if (useSqlServer)
 			{
-				var pendingMigrations = context.Database.GetPendingMigrations();
-
 				context.Database.Migrate();
 			}
 			else
@@ -156,10 +154,6 @@ public static class DependencyInjection
 	/// </summary>
 	public static void UseWeb(this WebApplication app)
 	{
-		// This takes the assembly of the method that calls UseWeb, so the result depends on where
-		// it is called from.
-		var web = Assembly.GetCallingAssembly();
-
 		app.UseCookiePolicy();
 		app.UseHttpsRedirection();
 
@@ -172,15 +166,12 @@ public static class DependencyInjection
 			headers.Remove("X-Content-Security-Policy");
 			headers.Remove("Strict-Transport-Security");
 
-			var referrerPolicy = "no-referrer";
-			string permissions = "geolocation=(self), microphone=()";
-
 			headers.TryAdd("X-Frame-Options", "SAMEORIGIN");
 			headers.TryAdd("X-XSS-Protection", "1; mode=block");
 			headers.TryAdd("X-Content-Type-Options", "nosniff");
-			headers.TryAdd("Referrer-Policy", referrerPolicy);
+			headers.TryAdd("Referrer-Policy", "no-referrer");
 			headers.TryAdd("Strict-Transport-Security", "max-age=31536000; includeSubDomains; preload");
-			headers.TryAdd("Permissions-Policy", permissions);
+			headers.TryAdd("Permissions-Policy", "geolocation=(self), microphone=()");
 
 
 			headers.Remove("X-Powered-By");
